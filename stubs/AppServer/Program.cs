@@ -11,7 +11,6 @@ using KFdDisreBD.ServiceReference;
 
 namespace AppServer
 {
-    
     [ServiceBehavior(IncludeExceptionDetailInFaults = true)]
     public class AppServerService : IKFdDisreWCF
     {
@@ -136,17 +135,18 @@ namespace AppServer
 
     public static class Program
     {
-        public static void Start(int port)
+        public static string Start(int port)
         {
+            string address = "net.tcp://localhost:" + port + "/KFdDisreWCF";
             ServiceHost host = new ServiceHost(typeof(AppServerService));
-            host.AddServiceEndpoint(typeof(IKFdDisreWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KFdDisreWCF");
+            host.AddServiceEndpoint(typeof(IKFdDisreWCF), new NetTcpBinding(SecurityMode.None), address);
             host.Open();
+            return address;
         }
 
         static void Main(string[] args)
         {
-            Start(int.Parse(args[0]));
-            Console.WriteLine("AppServer listening on net.tcp://localhost:" + args[0] + "/KFdDisreWCF");
+            Console.WriteLine("AppServer listening on " + Start(int.Parse(args[0])));
             Thread.Sleep(Timeout.Infinite);
         }
     }
