@@ -281,15 +281,20 @@ namespace KFdDisreBD
         }
 
         /// <summary>
-        /// Each call replaces the channel without closing the old one. The values are stored first
-        /// so that a reconnect uses the same endpoint.
+        /// Each call replaces the channel and aborts the old one, so its connection is released.
+        /// The values are stored first so that a reconnect uses the same endpoint.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
 
+            IKFdDisreWCF old = com;
             com = new ServiceWrapper<IKFdDisreWCF>(valueA,valueB).Channel;
+            if (old != null)
+            {
+                ((IClientChannel)old).Abort();
+            }
         }
 
         /// <summary>
@@ -333,11 +338,11 @@ namespace KFdDisreBD
             }
             catch (TimeoutException time)
             {
-                // A timeout is not thrown. It returns 0, the success code, with the timeout text
+                // A timeout is not thrown. It returns -1, a failure code, with the timeout text
                 // in p_txtError, and p_data_out is the integer 0 instead of an array.
                 p_data_out = 0;
                 p_txtError = time.Message;
-                return 0;
+                return -1;
             }
             catch (Exception ex)
             {
@@ -555,8 +560,8 @@ namespace KFdDisreBD
         }
 
         /// <summary>
-        /// A faulted channel must be aborted, because Close on it throws. Only the latest channel
-        /// is released.
+        /// A faulted channel must be aborted, because Close on it throws. Earlier channels were
+        /// already aborted by Set_Appserver.
         /// </summary>
         public void Dispose()
         {

@@ -57,6 +57,14 @@ namespace KFdDisreBD.Tests
                 Assert.Equal(1, result);
                 Assert.Equal("User and password are required", error);
             }
+
+            // The server leaves a text past its reader quota unanswered, so the call times out
+            // after the binding's minute: a failure code, not 0, the success code.
+            using (Connect("ana", new string('x', 9000), out result, out dataOut, out error))
+            {
+                Assert.NotEqual(0, result);
+                Assert.NotEqual("", error);
+            }
         }
 
         [Fact]
