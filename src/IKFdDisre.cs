@@ -11,7 +11,7 @@ namespace KFdDisreBD
         /// <summary>
         /// Must be called first; it creates the channel that every other member uses.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         /// <summary>
         /// Call after Set_Appserver. The input must be an object array, and 0 means success.

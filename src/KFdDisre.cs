@@ -42,8 +42,8 @@ namespace KFdDisreBD
         /// Endpoint values from the last Set_Appserver call, reused by InicializaServer to rebuild
         /// the channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         #endregion
 
         #region "AppServer"
@@ -269,7 +269,7 @@ namespace KFdDisreBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             int intError = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
 
             if (intError != 0)
@@ -284,13 +284,13 @@ namespace KFdDisreBD
         /// Each call replaces the channel and aborts the old one, so its connection is released.
         /// The values are stored first so that a reconnect uses the same endpoint.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             IKFdDisreWCF old = com;
-            com = new ServiceWrapper<IKFdDisreWCF>(valueA,valueB).Channel;
+            com = new ServiceWrapper<IKFdDisreWCF>(host,port).Channel;
             if (old != null)
             {
                 ((IClientChannel)old).Abort();
