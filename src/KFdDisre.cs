@@ -93,9 +93,8 @@ namespace KFdDisreBD
             // one-element array { "" }.
             Params = Params is DBNull ? "" : Params;
 
-            // The service expects object[]. A single value is wrapped, for example 5 becomes { 5
-            // }. The DBNull test here is always false after the line above.
-            object[] ParamsObject = (Params is object[] && !(Params is DBNull)) ? (object[])Params : new object[] { Params };
+            // The service expects object[]. A single value is wrapped, for example 5 becomes { 5 }.
+            object[] ParamsObject = Params is object[] ? (object[])Params : new object[] { Params };
 
             try
             {
