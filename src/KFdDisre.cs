@@ -309,11 +309,8 @@ namespace KFdDisreBD
             try
             {
                 g_data_in = p_data_in;
-                object[] data_in = (object[])p_data_in;
                 object[] data_out;
-                int resultInt;
-
-                resultInt = com.ProgramLogin(data_in, out data_out, out p_txtError);
+                int resultInt = com.ProgramLogin((object[])p_data_in, out data_out, out p_txtError);
                 p_data_out = data_out;
 
                 return resultInt;
@@ -443,10 +440,9 @@ namespace KFdDisreBD
             {
                 // The cast is inside the try, so a non-array input comes back as a COMException
                 // naming InvalidCastException.
-                object[] ArrPrograma = (object[])pArrPrograma;
                 object[] DataOUT;
 
-                com.BuscarPathProgramaArreglo(ArrPrograma, pStParams, pStTipUsua, pStCodUsua ,out DataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua ,out DataOUT);
                 pDataOUT = DataOUT;
                 
             }
@@ -473,9 +469,7 @@ namespace KFdDisreBD
         {            
             try
             {
-                object[] DataIN = (object[])pDataIN;               
-                int intResult = com.GenerarRMT(DataIN);
-                return intResult;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException fe)
             {
@@ -502,8 +496,7 @@ namespace KFdDisreBD
 
             try
             {
-                object[] DataIN = (object[])pDataIN;
-                com.AsignaEmpresa(DataIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fe)
             {
@@ -527,9 +520,8 @@ namespace KFdDisreBD
         {            
             try
             {
-                object[] DataIN = (object[])pDataIN;  
                 object[] DataOUT; 
-                int intResult = com.EjecutarSQL(DataIN, out DataOUT, out pStError);
+                int intResult = com.EjecutarSQL((object[])pDataIN, out DataOUT, out pStError);
                 pDataOUT = DataOUT; 
                 return intResult;
             }
